@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HomeController : MonoBehaviour
+{
+    public HomeUIController homeUIController;
+
+}

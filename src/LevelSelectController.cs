@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelSelectController : MonoBehaviour
+{
+    public LevelSelectUIController levelSelectUIController;
+}
