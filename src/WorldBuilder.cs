@@ -142,7 +142,7 @@ public class WorldBuilder : MonoBehaviour
                 {
                     if (tilebase.name.Equals("Ground"))
                     {
-                        tileArray[x - tilemapBounds.xMin, y - tilemapBounds.yMin] = 1;
+                        tileArray[x - tilemapBounds.xMin + 1, y - tilemapBounds.yMin + 1] = 1;
                     }
                     else if (tilebase.name.Equals("Luma"))
                     {
@@ -230,8 +230,8 @@ public class WorldBuilder : MonoBehaviour
 
             foreach (WorldObject worldObject in worldObjects)
             {
-                int xLocation = Mathf.RoundToInt(worldObject.GetPosition().x - tilemapBounds.xMin);
-                int yLocation = Mathf.RoundToInt(worldObject.GetPosition().y - tilemapBounds.yMin - 1f);
+                int xLocation = Mathf.RoundToInt(worldObject.GetPosition().x - tilemapBounds.xMin + 0.5f);
+                int yLocation = Mathf.RoundToInt(worldObject.GetPosition().y - tilemapBounds.yMin + 0.5f);
 
                 if (tileArray[xLocation, yLocation - 1] == 0 && tileArray[xLocation, yLocation + 1] == 1)
                 {
@@ -246,7 +246,7 @@ public class WorldBuilder : MonoBehaviour
             {
                 if (tileArray[x + 1, y + 1] == 1)
                 {
-                    Ground ground = Instantiate(prefabs_ground[theme - 1], new Vector2(x + tilemapBounds.xMin + 1.5f, y + tilemapBounds.yMin + 1.5f), Quaternion.identity);
+                    Ground ground = Instantiate(prefabs_ground[theme - 1], new Vector2(x + tilemapBounds.xMin + 0.5f, y + tilemapBounds.yMin + 0.5f), Quaternion.identity);
                     NineTile nineTile = ground.GetComponent<NineTile>();
 
                     nineTile.Set(tileArray[x, y + 1] == 1, tileArray[x + 1, y + 2] == 1, tileArray[x + 2, y + 1] == 1, tileArray[x + 1, y] == 1);
