@@ -49,7 +49,6 @@ public static class Example
     public static string Run(string command)
     {
         string[] words = command.Trim().Split(' ', 2);
-        int count = 0;
         if (words[0] == "click" && words.Length == 2)
         {
             Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == words[1]);
@@ -67,11 +66,15 @@ public static class Example
                 Host.RunFrame();
             }
         }
-        else if (words[0] == "press" || words[0] == "release")
+        else if (words[0] == "press")
         {
-            (words[0] == "press" ? (Action<KeyCode>)Host.Press : Host.Release)(KeyCode.Space);
+            Host.Press(KeyCode.Space);
         }
-        else if (words[0] == "frames" && words.Length == 2 && int.TryParse(words[1], out count))
+        else if (words[0] == "release")
+        {
+            Host.Release(KeyCode.Space);
+        }
+        else if (words[0] == "frames" && words.Length == 2 && int.TryParse(words[1], out int count))
         {
             for (int i = 0; i < count; i++)
             {
@@ -184,11 +187,11 @@ public static class Example
         builder.prefab_gravity = Prefab<Gravity>("Gravity", 1f);
         builder.prefab_superJump = Prefab<SuperJump>("SuperJump", 1f);
         builder.prefab_superSpeed = Prefab<SuperSpeed>("SuperSpeed", 1f);
-        builder.prefabs_player = new[] { Runner(), Runner(), Runner() };
-        builder.prefabs_ground = new[] { GroundPiece(), GroundPiece(), GroundPiece() };
-        builder.prefabs_block = new[] { Prefab<Block>("Block", 1f), Prefab<Block>("Block", 1f), Prefab<Block>("Block", 1f) };
-        builder.prefabs_enemy = new[] { Prefab<Enemy>("Enemy", 0.8f), Prefab<Enemy>("Enemy", 0.8f), Prefab<Enemy>("Enemy", 0.8f) };
-        builder.prefabs_movingBlock = new[] { Prefab<MovingBlock>("MovingBlock", 1f), Prefab<MovingBlock>("MovingBlock", 1f), Prefab<MovingBlock>("MovingBlock", 1f) };
+        builder.prefabs_player = Themes(Runner);
+        builder.prefabs_ground = Themes(GroundPiece);
+        builder.prefabs_block = Themes(() => Prefab<Block>("Block", 1f));
+        builder.prefabs_enemy = Themes(() => Prefab<Enemy>("Enemy", 0.8f));
+        builder.prefabs_movingBlock = Themes(() => Prefab<MovingBlock>("MovingBlock", 1f));
 
         GameController controller = new GameObject("GameController").AddComponent<GameController>();
         controller.worldBuilder = builder;
@@ -270,6 +273,12 @@ public static class Example
         prefab.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
         Host.Prefab(prefab);
         return prefab.AddComponent<T>();
+    }
+
+    /** One for each world's theme. */
+    private static T[] Themes<T>(Func<T> make)
+    {
+        return new[] { make(), make(), make() };
     }
 
     /** Speeds per step: a plain jump clears about two tiles. */

@@ -96,10 +96,11 @@ public class JobTests
         Assert.True(tap > 3.4f);
         Assert.True(held > tap + 1f);
 
-        Session.Play("#.......#", "#L......#", "#.......#", "#.......#", "#########");
+        string[] drop = { "#.......#", "#L......#", "#.......#", "#.......#", "#########" };
+        Session.Play(drop);
         Session.Run("frames 8", "press");
         Assert.True(Session.MaxHeight(60) > 3f);
-        Session.Play("#.......#", "#L......#", "#.......#", "#.......#", "#########");
+        Session.Play(drop);
         Session.Run("press", "frames 30");
         Assert.True(Session.MaxHeight(30) < 1.5f);
 
