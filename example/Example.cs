@@ -255,9 +255,10 @@ public static class Example
             {
                 for (int x = 0; x < rows[row].Length; x++)
                 {
-                    if (characters.IndexOf(rows[row][x]) >= 0)
+                    int tile = characters.IndexOf(rows[row][x]);
+                    if (tile >= 0)
                     {
-                        tilemap.SetTile(new Vector3Int(x, rows.Length - 1 - row, 0), tiles[characters.IndexOf(rows[row][x])]);
+                        tilemap.SetTile(new Vector3Int(x, rows.Length - 1 - row, 0), tiles[tile]);
                     }
                 }
             }
