@@ -75,6 +75,10 @@ public class Player : DynamicWorldObject
 
     private void Death()
     {
+        if (death)
+        {
+            return;
+        }
         death = true;
         xVelocity = 0f;
         yVelocity = 0f;

@@ -179,6 +179,10 @@ public class JobTests
         Assert.Contains("volume 0.80", Session.Output);
         Assert.Empty(Object.FindObjectsOfType<Enemy>());
         Assert.Empty(Session.Find<World>().getWorldObjectsOfType(new[] { WorldObject.WORLD_OBJECT_TYPE.ENEMY }));
+
+        Session.Play("#.....E...#", "#L....E...#", "###########");
+        Session.Run("frames 150");
+        Assert.Equal(2, Regex.Matches(Session.Output, "Building level: 1-1").Count);
     }
 
     [Fact]
