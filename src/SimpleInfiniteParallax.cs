@@ -21,7 +21,7 @@ public class SimpleInfiniteParallax : MonoBehaviour {
 		center = new Vector2(parent.transform.position.x, parent.transform.position.y);
 
 		obj1 = layerSprite;
-		obj2 = Instantiate(layerSprite) as GameObject;
+		obj2 = Instantiate(layerSprite);
 		obj2.transform.SetParent(transform);
 
 		obj1p = layerSprite.transform.position;
